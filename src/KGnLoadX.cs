@@ -50,9 +50,7 @@ namespace KGnLoadXBD
             }
             catch (TimeoutException TimeoutException)
             {
-                InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (result == null) ? DBNull.Value : result;
+                throw new COMException(TimeoutException.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -257,13 +255,13 @@ namespace KGnLoadXBD
             {
                 p_data_out = 0;
                 p_txtError = CommunicationException.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException TimeoutException)
             {
                 p_data_out = 0;
                 p_txtError = TimeoutException.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -458,12 +456,7 @@ namespace KGnLoadXBD
             }
             catch (TimeoutException TimeoutException)
             {
-                InicializaServer();
-                object[] vDataIN = (object[])pDataIN;
-                object[] vDataOUT;
-                int ejec = com.EjecutarSQL(vDataIN, out vDataOUT, out pStError);
-                pDataOUT = vDataOUT;
-                return ejec;
+                throw new COMException(TimeoutException.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

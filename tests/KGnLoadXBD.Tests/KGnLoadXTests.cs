@@ -153,7 +153,7 @@ namespace KGnLoadXBD.Tests
         [Fact]
         public void DroppedConnection_LogsInAgainBeforeRetrying()
         {
-            KGnLoadX server = Login();
+            KGnLoadX server = Login(), updater = Login(), executor = Login(), again = Login();
             int login, errorCount, recsOut;
             object dataOut, ownerData = null, parameters = DBNull.Value;
             string error;
@@ -165,6 +165,10 @@ namespace KGnLoadXBD.Tests
             Assert.Equal(new byte[] { 7 }, server.AS_GetRecords("Reconnect", -1, out recsOut, 0, null, ref parameters, ref ownerData));
             COMException e = Assert.Throws<COMException>(() => refused.AS_GetRecords("Reconnect", -1, out recsOut, 0, null, ref parameters, ref ownerData));
             Assert.Equal("Usuario o clave vacíos", e.Message);
+            // Under Mono the dropped connection times out: an update or a statement that timed out is not sent again.
+            Assert.Throws<COMException>(() => updater.AS_ApplyUpdates("Reconnect", new byte[] { 8 }, 0, out errorCount, ref ownerData));
+            Assert.Throws<COMException>(() => executor.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+            Assert.Equal(1, again.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out error));
         }
 
         [Fact]
