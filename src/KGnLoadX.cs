@@ -469,6 +469,7 @@ namespace KGnLoadXBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<KGnLoadXBD.ServiceReference.IKGnLoadXWCF>(valueA, valueB).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
