@@ -19,12 +19,12 @@ namespace KGnLoadXBD
         object g_data_out;
         string g_Txterror;
 
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -465,12 +465,12 @@ namespace KGnLoadXBD
         }
         #region MIDAS Properties
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null) ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<KGnLoadXBD.ServiceReference.IKGnLoadXWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<KGnLoadXBD.ServiceReference.IKGnLoadXWCF>(host, port).Channel;
         }
         private void OnChannelFaulted(object sender, EventArgs e)
         {
@@ -493,7 +493,7 @@ namespace KGnLoadXBD
     [Guid("BE5EFF5A-EB18-4EEF-B750-F27595C3561E"), ComVisible(true)]
     public interface IKGnLoadX
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
