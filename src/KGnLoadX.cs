@@ -38,19 +38,19 @@ namespace KGnLoadXBD
                 object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return (result == null) ? DBNull.Value : result;
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
                 InicializaServer();
                 object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return (result == null) ? DBNull.Value : result;
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + Message);
+                throw new COMException(timeoutException.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -78,18 +78,18 @@ namespace KGnLoadXBD
                 Params = "";
                 return returnVal;
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
                 InicializaServer();
                 object returnVal = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref vParams, ref OwnerData);
                 Params = "";
                 return returnVal;
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
                 InicializaServer();
                 object returnVal = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref vParams, ref OwnerData);
@@ -118,18 +118,18 @@ namespace KGnLoadXBD
             {
                 return com.AS_DataRequest(ProviderName, vData);
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, vData);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + Message);
+                throw new COMException(timeoutException.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -143,18 +143,18 @@ namespace KGnLoadXBD
             {
                 return com.AS_GetProviderNames();
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + Message);
+                throw new COMException(timeoutException.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -168,18 +168,18 @@ namespace KGnLoadXBD
             {
                 return com.AS_GetParams(ProviderName, ref OwnerData);
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + Message);
+                throw new COMException(timeoutException.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -193,18 +193,18 @@ namespace KGnLoadXBD
             {
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + Message);
+                throw new COMException(timeoutException.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -218,17 +218,17 @@ namespace KGnLoadXBD
             {
                 com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
-                throw new COMException(CommunicationException.Message);
+                throw new COMException(communicationException.Message);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + Message);
+                throw new COMException(timeoutException.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -247,20 +247,20 @@ namespace KGnLoadXBD
                 p_data_out = vDataOUT;
                 return Login;
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
                 p_data_out = 0;
-                p_txtError = CommunicationException.Message;
+                p_txtError = communicationException.Message;
                 return 1;
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
                 p_data_out = 0;
-                p_txtError = TimeoutException.Message;
+                p_txtError = timeoutException.Message;
                 return 1;
             }
             catch (Exception ex)
@@ -288,17 +288,17 @@ namespace KGnLoadXBD
                 pDataOUT = vDataOUT;
                 return Proceso;
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
-                throw new COMException(CommunicationException.GetType().FullName + Message);
+                throw new COMException(communicationException.GetType().FullName + Message);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + Message);
+                throw new COMException(timeoutException.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -312,17 +312,17 @@ namespace KGnLoadXBD
             {
                 return com.BuscarFechaServidor();
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
-                throw new COMException(CommunicationException.GetType().FullName + "  " + Message);
+                throw new COMException(communicationException.GetType().FullName + "  " + Message);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + "  " + Message);
+                throw new COMException(timeoutException.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -336,17 +336,17 @@ namespace KGnLoadXBD
             {
                 com.ActualizarSalidas(pStCodProg);
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
-                throw new COMException(CommunicationException.GetType().FullName + "  " + Message);
+                throw new COMException(communicationException.GetType().FullName + "  " + Message);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + "  " + Message);
+                throw new COMException(timeoutException.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -363,17 +363,17 @@ namespace KGnLoadXBD
                 com.BuscarPathProgramaArreglo(vArrPrograma, pStParams, pStTipUsua, pStCodUsua, out vDataOUT);
                 pDataOUT = vDataOUT;
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
-                throw new COMException(CommunicationException.GetType().FullName + "  " + Message);
+                throw new COMException(communicationException.GetType().FullName + "  " + Message);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + "  " + Message);
+                throw new COMException(timeoutException.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -388,17 +388,17 @@ namespace KGnLoadXBD
                 object[] vDataIN = (object[])pDataIN;
                 return com.GenerarRMT(vDataIN);
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
-                throw new COMException(CommunicationException.GetType().FullName + "  " + Message);
+                throw new COMException(communicationException.GetType().FullName + "  " + Message);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + "  " + Message);
+                throw new COMException(timeoutException.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -413,17 +413,17 @@ namespace KGnLoadXBD
                 object[] vDataIN = (object[])pDataIN;
                 com.AsignaEmpresa(vDataIN);
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
-                throw new COMException(CommunicationException.GetType().FullName + "  " + Message);
+                throw new COMException(communicationException.GetType().FullName + "  " + Message);
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + "  " + Message);
+                throw new COMException(timeoutException.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -441,11 +441,11 @@ namespace KGnLoadXBD
                 pDataOUT = vDataOUT;
                 return ejec;
             }
-            catch (FaultException Exception)
+            catch (FaultException faultException)
             {
-                throw new COMException(Exception.Message);
+                throw new COMException(faultException.Message);
             }
-            catch (CommunicationException CommunicationException)
+            catch (CommunicationException communicationException)
             {
                 InicializaServer();
                 object[] vDataIN = (object[])pDataIN;
@@ -454,9 +454,9 @@ namespace KGnLoadXBD
                 pDataOUT = vDataOUT;
                 return ejec;
             }
-            catch (TimeoutException TimeoutException)
+            catch (TimeoutException timeoutException)
             {
-                throw new COMException(TimeoutException.GetType().FullName + "  " + Message);
+                throw new COMException(timeoutException.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
