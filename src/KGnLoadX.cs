@@ -42,7 +42,7 @@ namespace KGnLoadXBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -82,14 +82,14 @@ namespace KGnLoadXBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object returnVal = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref vParams, ref OwnerData);
                 Params = "";
                 return returnVal;
             }
-            catch (TimeoutException timeoutException)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 object returnVal = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref vParams, ref OwnerData);
@@ -122,7 +122,7 @@ namespace KGnLoadXBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, vData);
@@ -147,7 +147,7 @@ namespace KGnLoadXBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -172,7 +172,7 @@ namespace KGnLoadXBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -197,7 +197,7 @@ namespace KGnLoadXBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -445,7 +445,7 @@ namespace KGnLoadXBD
             {
                 throw new COMException(faultException.Message);
             }
-            catch (CommunicationException communicationException)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 object[] vDataIN = (object[])pDataIN;
