@@ -70,7 +70,7 @@ namespace KGnLoadXBD
             else
             {
                 vParams = new object[1];
-                vParams[0] = (object)Params;
+                vParams[0] = Params;
             }
             try
             {
